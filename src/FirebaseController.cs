@@ -33,9 +33,24 @@ public class FirebaseController : Singleton<FirebaseController>
 
     public void InitializeFirebase()
     {
+        FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task =>
+        {
+            dependencyStatus = task.Result;
+            if (dependencyStatus == DependencyStatus.Available)
+            {
+                isFirebaseInitialized = true;
+                remoteConfig = GetComponent<RemoteConfig>();
+                OnFirebaseInitialized?.Invoke();
+            }
+            else
+            {
+                Debug.Log("Could not resolve all Firebase dependencies: " + dependencyStatus);
+            }
+        });
     }
 
     public void OnFirebaseRemoteConfigServiceReadyStatus()
     {
+        OnFirebaseRemoteConfigServiceReady?.Invoke();
     }
 }

@@ -95,6 +95,7 @@ public class PurchaseHandler : MonoBehaviour
     public void TakeAwayVIPAccess()
     {
         Debug.Log("取消VIP");
+        GameManager.Instance.TakeAwayVIPAccess();
     }
 
 
@@ -244,6 +245,7 @@ public class PurchaseHandler : MonoBehaviour
 
     public void EnableIAPLoadingPanel()
     {
+        IAPLoadingPanel.SetActive(true);
     }
 
     public void DisableIAPLoadingPanel()

@@ -39,6 +39,7 @@ public class RewardedVideoButtonControl : MonoBehaviour, IPointerDownHandler, IP
     {
         Debug.Log("送100现金");
         PlayerPrefs.SetInt("Cash", PlayerPrefs.GetInt("Cash") + 100);
+        Garage.GiveDollar(100);
 
     }
 

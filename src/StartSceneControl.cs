@@ -19,6 +19,11 @@ public class StartSceneControl : MonoBehaviour
     }
     void SetSplash()
     {
+        var aspectRatio = (float)Screen.height / (float)Screen.width;
+        isTabletDevice = aspectRatio < 1.5f;
+        splash_iPad.gameObject.SetActive(isTabletDevice);
+        splash_iPhoneX.gameObject.SetActive(aspectRatio > 2f);
+        splash_iPhone.gameObject.SetActive(!isTabletDevice && aspectRatio <= 2f);
     }
 
     void Start()

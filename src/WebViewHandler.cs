@@ -11,5 +11,6 @@ public class WebViewHandler : Singleton<WebViewHandler>
             Debug.Log(message);
             return;
         }
+        Application.OpenURL(url);
     }
 }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DropLineControl : MonoBehaviour
+{
+    public IndexControl IG;
+}

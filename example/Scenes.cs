@@ -52,6 +52,14 @@ public static class Scenes
         return image;
     }
 
+    // A splash: a placeholder image with its name as its text, so the screen shows which one is up.
+    static Image Splash(string name, Transform parent)
+    {
+        Image image = Img(name, parent, false);
+        Label(name + "Text", image.transform, name);
+        return image;
+    }
+
     static Text Label(string name, Transform parent, string text)
     {
         Text label = UI(name, parent).AddComponent<Text>();
@@ -141,9 +149,9 @@ public static class Scenes
     {
         GameObject start = UI("StartScene", null);
         StartSceneControl control = start.AddComponent<StartSceneControl>();
-        Set(control, "splash_iPhoneX", Img("Splash_iPhoneX", start.transform, false));
-        Set(control, "splash_iPhone", Img("Splash_iPhone", start.transform, false));
-        Set(control, "splash_iPad", Img("Splash_iPad", start.transform, false));
+        Set(control, "splash_iPhoneX", Splash("Splash_iPhoneX", start.transform));
+        Set(control, "splash_iPhone", Splash("Splash_iPhone", start.transform));
+        Set(control, "splash_iPad", Splash("Splash_iPad", start.transform));
 
         Obj("AdController", null).AddComponent<AdController>();
         Obj("TimerManager", null).AddComponent<TimerManager>();
@@ -226,9 +234,9 @@ public static class Scenes
         Transform c = canvas.transform;
         GameCanvasControl gcc = BuildGameCanvas(c);
         CanvasSplash splash = UI("CanvasSplash", c).AddComponent<CanvasSplash>();
-        Set(splash, "SecondSplash", Img("SecondSplash", splash.transform, false).gameObject);
-        Set(splash, "iPhoneSplash", Img("iPhoneSplash", splash.transform, false).gameObject);
-        Set(splash, "iPadSplash", Img("iPadSplash", splash.transform, false).gameObject);
+        Set(splash, "SecondSplash", Splash("SecondSplash", splash.transform).gameObject);
+        Set(splash, "iPhoneSplash", Splash("iPhoneSplash", splash.transform).gameObject);
+        Set(splash, "iPadSplash", Splash("iPadSplash", splash.transform).gameObject);
         UI("AppVersion", c).AddComponent<AppVersion>().txtVersion = Label("VersionText", c, "");
         CashDisplay cash = UI("CashDisplay", c).AddComponent<CashDisplay>();
         cash.cashText = UI("CashText", cash.transform).AddComponent<TextMeshProUGUI>();
@@ -424,16 +432,19 @@ public static class Scenes
         panel.LevelCompleteButton.SetActive(false);
 
         panel.TipsEarnedPanel = Img("TipsEarnedPanel", t, false);
+        panel.TipsEarnedPanel.transform.localScale = Vector3.zero;
         panel.CompleteLevelText = Label("CompleteLevelText", panel.TipsEarnedPanel.transform, "");
         Label("CashEarnedLabel", panel.TipsEarnedPanel.transform, "CASH EARNED");
         panel.CashEarnedText = Label("CashEarnedText", panel.TipsEarnedPanel.transform, "");
         panel.CashEarnedText.gameObject.AddComponent<CashAnimation>();
         panel.DoubleEarningButton = Btn("DoubleEarningButton", t, panel.OnCollect2XbuttonPressed, "COLLECT 2X").GetComponent<Image>();
         Img("VideoIcon", panel.DoubleEarningButton.transform);
+        panel.DoubleEarningButton.transform.localScale = Vector3.zero;
 
         panel.CashTextPanel = UI("CashTextPanel", t, false);
         panel.RestratEarnedText = Label("RestartEarnedText", panel.CashTextPanel.transform, "现金收入");
         panel.RestartCollectedText = Label("RestartCollectedText", panel.CashTextPanel.transform, "");
+        panel.RestratEarnedText.color = panel.RestartCollectedText.color = Color.clear;
 
         GameObject prefabs = Obj("GameOverPrefabs", t);
         prefabs.SetActive(false);

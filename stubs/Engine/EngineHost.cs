@@ -198,9 +198,15 @@ namespace UnityEngine
             var sb = new StringBuilder();
             foreach (GameObject go in Player.Hierarchy(false))
             {
+                // What is scaled to nothing or faded out is not on screen.
+                Vector3 scale = go.transform.lossyScale;
+                if (scale.x == 0 || scale.y == 0)
+                {
+                    continue;
+                }
                 foreach (Component c in go.components)
                 {
-                    string text = c is Text x && x.enabled ? x.text : c is TMP_Text m && m.enabled ? m.text : (c as TextMesh)?.text;
+                    string text = c is Text x && x.enabled && x.color.a > 0 ? x.text : c is TMP_Text m && m.enabled && m.color.a > 0 ? m.text : (c as TextMesh)?.text;
                     if (!string.IsNullOrEmpty(text))
                     {
                         sb.Append(go.name).Append(": ").Append(text.Replace("\r", "").Replace("\n", "\\n")).Append('\n');

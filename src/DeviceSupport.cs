@@ -7,7 +7,13 @@ public class DeviceSupport : MonoBehaviour
     public bool longDevice;
     [Tooltip("Games played in this session")]
     public int GamesPlayed;
-    public bool showRateOnNextSession;
+
+    // Kept in the save, so the prompt waits for the next session.
+    public bool showRateOnNextSession
+    {
+        get { return PlayerPrefs.GetInt("showRateOnNextSession") == 1; }
+        set { PlayerPrefs.SetInt("showRateOnNextSession", value ? 1 : 0); }
+    }
 
     void Awake()
     {

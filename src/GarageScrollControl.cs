@@ -8,8 +8,6 @@ using UnityEngine.EventSystems;
 public class GarageScrollControl : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 {
     public GarageControl Garage;
-    [Tooltip("A swipe shorter than this (pixels) moves one section")]
-    public float SmallSwipeDistance = 200;
 
     public void OnBeginDrag(PointerEventData eventData)
     {
@@ -28,6 +26,7 @@ public class GarageScrollControl : MonoBehaviour, IBeginDragHandler, IEndDragHan
         Garage.dragging = false;
         float distance = eventData.position.x - eventData.pressPosition.x;
         int direction = distance < 0 ? 1 : -1;
-        Garage.SelectedSubPanelNumber = Garage.GetCurrentSubPanelNumber(Mathf.Abs(distance) < SmallSwipeDistance, direction);
+        // A swipe shorter than half a section moves one section; a longer one lands where it stops.
+        Garage.SelectedSubPanelNumber = Garage.GetCurrentSubPanelNumber(Mathf.Abs(distance) < Screen.width / 2f, direction);
     }
 }

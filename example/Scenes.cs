@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

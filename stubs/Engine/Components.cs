@@ -30,7 +30,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
     }
 
     public class TrailRenderer : Renderer
@@ -44,8 +43,6 @@ namespace UnityEngine
         {
             this.name = name;
         }
-
-        public static Sprite Create(string name) => new Sprite(name);
     }
 
     public class AudioClip : Object
@@ -62,17 +59,12 @@ namespace UnityEngine
 
         public void Play() => isPlaying = true;
         public void Pause() => isPlaying = false;
-        public void Stop() => isPlaying = false;
     }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = true;
-
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             if (isActiveAndEnabled && clip != null)

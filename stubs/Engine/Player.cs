@@ -440,10 +440,6 @@ namespace UnityEngine
             d.localPosition = s.localPosition;
             d.localRotation = s.localRotation;
             d.localScale = s.localScale;
-            if (s is RectTransform rs)
-            {
-                ((RectTransform)d).sizeDelta = rs.sizeDelta;
-            }
             foreach (Component c in src.components)
             {
                 if (!(c is Transform))

@@ -45,11 +45,6 @@ public class MaxSdk : MaxSdkBase
         });
     }
 
-    public static bool IsInitialized()
-    {
-        return initialized;
-    }
-
     public static void LoadInterstitial(string adUnitId)
     {
         if (!Loadable("interstitial", adUnitId)) return;

@@ -40,20 +40,13 @@ namespace GooglePlayGames
         static PlayGamesPlatform instance;
         readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
 
-        PlayGamesPlatform(PlayGamesClientConfiguration configuration)
-        {
-            Configuration = configuration;
-        }
-
-        public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform(new PlayGamesClientConfiguration.Builder().Build());
-
-        public PlayGamesClientConfiguration Configuration { get; }
+        public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform();
 
         public ILocalUser localUser => user;
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            instance = new PlayGamesPlatform(configuration);
+            instance = new PlayGamesPlatform();
             EngineHost.Print("[PlayGames] InitializeInstance");
         }
 

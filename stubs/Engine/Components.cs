@@ -55,10 +55,13 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
+        public void Play()
+        {
+        }
 
-        public void Play() => isPlaying = true;
-        public void Pause() => isPlaying = false;
+        public void Pause()
+        {
+        }
     }
 
     public class AudioSource : Behaviour
@@ -84,12 +87,6 @@ namespace UnityEngine
     {
         private float angle;
 
-        public Vector2 position
-        {
-            get { return transform.position; }
-            set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        }
-
         public float rotation
         {
             get
@@ -105,7 +102,7 @@ namespace UnityEngine
             }
         }
 
-        public void MovePosition(Vector2 position) => this.position = position;
+        public void MovePosition(Vector2 position) => transform.position = new Vector3(position.x, position.y, transform.position.z);
         public void MoveRotation(float angle) => rotation = angle;
     }
 

@@ -36,8 +36,6 @@ namespace UnityEngine
 
         internal Object ShallowCopy() => (Object)MemberwiseClone();
 
-        public static Object Instantiate(Object original) => Player.Clone(original, null, false);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Player.Clone(original, parent, worldPositionStays);
         public static T Instantiate<T>(T original) where T : Object => (T)Player.Clone(original, null, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Player.Clone(original, parent, worldPositionStays);
 
@@ -94,10 +92,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
         {
             foreach (Type t in components)
@@ -120,7 +114,6 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
         public Transform transform => tr;
-        public bool activeSelf => active;
 
         public bool activeInHierarchy
         {
@@ -223,15 +216,7 @@ namespace UnityEngine
             set { go.name = value; }
         }
 
-        public string tag
-        {
-            get { return go.tag; }
-            set { go.tag = value; }
-        }
-
-        public bool CompareTag(string tag) => go.tag == tag;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
     }
@@ -294,15 +279,6 @@ namespace UnityEngine
                 }
             }
             routines.RemoveAll(c => c.done);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.done = true;
-                routines.Remove(routine);
-            }
         }
 
         public void StopAllCoroutines()

@@ -10,7 +10,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Player.Dt;
-        public static float fixedDeltaTime => Player.Dt;
         public static float time => (float)Player.time;
         public static float realtimeSinceStartup => (float)(Player.time + Player.paused);
     }
@@ -37,12 +36,6 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
 
         public static void OpenURL(string url) => EngineHost.Print("open url: " + url);
-
-        public static void Quit()
-        {
-            Player.quit = true;
-            PlayerPrefs.Save();
-        }
     }
 
     public static class Screen
@@ -70,7 +63,6 @@ namespace UnityEngine
         private sealed class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -95,22 +87,14 @@ namespace UnityEngine
 
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => store.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0);
-        public static float GetFloat(string key, float defaultValue) => store.floats.TryGetValue(key, out float v) ? v : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => store.strings.TryGetValue(key, out string v) ? v : defaultValue;
-        public static bool HasKey(string key) => store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key);
+        public static bool HasKey(string key) => store.ints.ContainsKey(key) || store.strings.ContainsKey(key);
 
         public static void SetInt(string key, int value)
         {
             DeleteKey(key);
             store.ints[key] = value;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            DeleteKey(key);
-            store.floats[key] = value;
         }
 
         public static void SetString(string key, string value)
@@ -122,11 +106,8 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             store.ints.Remove(key);
-            store.floats.Remove(key);
             store.strings.Remove(key);
         }
-
-        public static void DeleteAll() => store = new Store();
 
         public static void Save()
         {
@@ -152,14 +133,6 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args)
         {
             this.className = className;
-        }
-
-        public void Call(string methodName, params object[] args) => EngineHost.Print("android: " + className + "." + methodName);
-
-        public T Call<T>(string methodName, params object[] args)
-        {
-            Call(methodName, args);
-            return default;
         }
 
         public void CallStatic(string methodName, params object[] args)
@@ -195,8 +168,6 @@ namespace UnityEngine
     {
         private sealed class NoUser : ILocalUser
         {
-            public bool authenticated => false;
-
             public void Authenticate(Action<bool> callback)
             {
                 EngineHost.Print("social: no platform");
@@ -235,7 +206,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -252,11 +222,6 @@ namespace UnityEngine.iOS
     public enum DeviceGeneration
     {
         Unknown,
-    }
-
-    public static class Device
-    {
-        public static DeviceGeneration generation => DeviceGeneration.Unknown;
     }
 }
 

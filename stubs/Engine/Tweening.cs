@@ -144,12 +144,6 @@ namespace DG.Tweening
             return this;
         }
 
-        public Sequence AppendInterval(float interval)
-        {
-            length += interval;
-            return this;
-        }
-
         public Sequence PrependInterval(float interval)
         {
             for (int i = 0; i < items.Count; i++)
@@ -330,25 +324,6 @@ namespace DG.Tweening
         }
     }
 
-    public static class TweenExtensions
-    {
-        public static void Kill(this Tween t, bool complete = false) => t.Finish(complete);
-        public static bool IsActive(this Tween t) => t.alive;
-        public static bool IsPlaying(this Tween t) => t.alive && t.playing;
-
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            t.playing = false;
-            return t;
-        }
-
-        public static T Play<T>(this T t) where T : Tween
-        {
-            t.playing = true;
-            return t;
-        }
-    }
-
     public static class ShortcutExtensions
     {
         private static Tweener To<T>(UnityEngine.Object target, Func<T> get, Action<T> set, T end, float duration, Func<T, T, float, T> lerp)
@@ -415,7 +390,5 @@ namespace DG.Tweening
         {
             return To(target, () => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue, duration, F);
         }
-
-        public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration) => To(target, () => target.color, c => target.color = c, endValue, duration, Color.LerpUnclamped);
     }
 }

@@ -44,21 +44,11 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in calls.ToArray())
-            {
-                call(arg0);
-            }
-        }
     }
 
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => calls.Remove(call);
 
         public void Invoke(T0 arg0, T1 arg1)
         {
@@ -119,10 +109,6 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition { get; set; }
         public Vector2 delta { get; set; }
     }
-
-    public class EventSystem : MonoBehaviour
-    {
-    }
 }
 
 namespace UnityEngine.UI
@@ -160,7 +146,6 @@ namespace UnityEngine.UI
         public int pages = 4;
 
         public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
         public float horizontalNormalizedPosition { get; set; }
 
         public void OnBeginDrag(PointerEventData eventData)
@@ -202,7 +187,6 @@ namespace TMPro
     public abstract class TMP_Text : Graphic
     {
         public string text { get; set; } = "";
-        public float fontSize { get; set; } = 36;
         public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
     }
 

@@ -16,9 +16,5 @@ namespace Fabric.Crashlytics
 {
     public static class Crashlytics
     {
-        public static void Log(string message)
-        {
-            EngineHost.Print("[Crashlytics] Log " + message);
-        }
     }
 }

@@ -25,11 +25,8 @@ namespace GooglePlayGames
 
     public class PlayGamesLocalUser : ILocalUser
     {
-        public bool authenticated { get; private set; }
-
         public void Authenticate(Action<bool> callback)
         {
-            authenticated = true;
             EngineHost.Print("[PlayGames] local player signed in");
             callback?.Invoke(true);
         }

@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.Json;
-using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 

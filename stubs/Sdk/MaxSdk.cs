@@ -52,7 +52,6 @@ public class MaxSdk : MaxSdkBase
         {
             Interstitials.Add(adUnitId);
             EngineHost.Print("[MAX] interstitial loaded " + adUnitId);
-            MaxSdkCallbacks.RaiseInterstitialLoaded(adUnitId);
         });
     }
 
@@ -70,7 +69,6 @@ public class MaxSdk : MaxSdkBase
         }
         Interstitials.Remove(adUnitId);
         EngineHost.Print("[MAX] ShowInterstitial " + adUnitId + ": showing");
-        MaxSdkCallbacks.RaiseInterstitialDisplayed(adUnitId);
         AfterSeconds(1f, () =>
         {
             EngineHost.Print("[MAX] interstitial hidden " + adUnitId);
@@ -85,7 +83,6 @@ public class MaxSdk : MaxSdkBase
         {
             Rewarded.Add(adUnitId);
             EngineHost.Print("[MAX] rewarded ad loaded " + adUnitId);
-            MaxSdkCallbacks.RaiseRewardedAdLoaded(adUnitId);
         });
     }
 
@@ -136,14 +133,8 @@ public class MaxSdk : MaxSdkBase
 public static class MaxSdkCallbacks
 {
     public static event Action<MaxSdkBase.SdkConfiguration> OnSdkInitializedEvent;
-    public static event Action<string> OnInterstitialLoadedEvent;
-    public static event Action<string> OnInterstitialDisplayedEvent;
     public static event Action<string> OnInterstitialHiddenEvent;
-    public static event Action<string> OnRewardedAdLoadedEvent;
 
     internal static void RaiseSdkInitialized(MaxSdkBase.SdkConfiguration config) => OnSdkInitializedEvent?.Invoke(config);
-    internal static void RaiseInterstitialLoaded(string adUnitId) => OnInterstitialLoadedEvent?.Invoke(adUnitId);
-    internal static void RaiseInterstitialDisplayed(string adUnitId) => OnInterstitialDisplayedEvent?.Invoke(adUnitId);
     internal static void RaiseInterstitialHidden(string adUnitId) => OnInterstitialHiddenEvent?.Invoke(adUnitId);
-    internal static void RaiseRewardedAdLoaded(string adUnitId) => OnRewardedAdLoadedEvent?.Invoke(adUnitId);
 }

@@ -9,7 +9,6 @@ public class AndriodRatingManager : MonoBehaviour
 
     private void OnEnable()
     {
-        gameObject.SetActive(false);
         Later.onClick.AddListener(() =>
         {
             gameObject.SetActive(false);

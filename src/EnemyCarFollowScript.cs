@@ -50,7 +50,7 @@ public class EnemyCarFollowScript : MonoBehaviour
         if (time == 1)
         {
             time = 0;
-            lastStartPoint = this.transform.position;
+            lastStartPoint = PointList[currentNode];
             Vector3 _pos = PointList[currentNode];
             rb.MovePosition(new Vector2(_pos.x, _pos.y));
             currentNode++;

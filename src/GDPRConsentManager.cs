@@ -274,6 +274,7 @@ public class GDPRConsentManager : Singleton<GDPRConsentManager>
         PlayerPrefs.DeleteKey("isGDPRVerified");
         PlayerPrefs.DeleteKey("hasConsentTaken");
         Singleton<AdController>.Instance.RemoveBannerAd();
+        isGDPRApplicable = PlayerPrefs.GetInt("isGDPRApplicable", 0) == 1;
         CheckForGDPR();
     }
 }

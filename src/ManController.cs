@@ -180,7 +180,7 @@ public class ManController : MonoBehaviour
                     asd.transform.position  = transform.position+ new Vector3(0,0f,0);
                 }
                 
-                if(ManDropPoint.GetComponent<IndexControl>().right)
+                else if(ManDropPoint.GetComponent<IndexControl>().right)
                 {
                     asd.transform.position  = transform.position+ new Vector3(-0.25f,0f,0);
                 }

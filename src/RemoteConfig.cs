@@ -83,10 +83,12 @@ public class RemoteConfig : MonoBehaviour
     private void FetchAllKeys()
     {
         IEnumerable<string> keys = FirebaseRemoteConfig.Keys;
+        List<string> fetchedKeys = new List<string>(allKeys);
         foreach (string key in keys)
         {
-            allKeys.Add(key);
+            fetchedKeys.Add(key);
         }
+        allKeys = fetchedKeys;
     }
 
 

@@ -14,7 +14,7 @@ public class SDKManager : MonoBehaviour
     void Awake()
     {
         if (Instance == null) Instance = this;
-        else if (Instance != this) Destroy(gameObject);
+        else if (Instance != this) { Destroy(gameObject); return; }
 
         DontDestroyOnLoad(gameObject);
 

@@ -102,6 +102,7 @@ public class SettingsPanelControl : MonoBehaviour
 			}
 			else
 			{
+				animmationRunning = true;
 				settingsButton.transform.DORotate(new Vector3(0, 0, 0), .5f);
 				SettingsBG.transform.DOScaleX(0f, 0.5f).SetEase(Ease.InBack);
 				float delay = 0;

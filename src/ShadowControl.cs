@@ -18,7 +18,7 @@ public class ShadowControl : MonoBehaviour
 	
 	void Update ()
 	{
-		CarRotation = Rb.rotation;
+		CarRotation = Mathf.Repeat(Rb.rotation, 360f);
 		//Clipping Range of Rotation
 		if (CarRotation > 0)
         {

@@ -35,6 +35,7 @@ public class SpriteAnimator : MonoBehaviour
             set = true;
         }
         PlayWalkAnimation = true;
+        StopAllCoroutines();
         StartCoroutine(WalkAnimation());
       
     }

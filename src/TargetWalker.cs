@@ -400,7 +400,8 @@ public class TargetWalker : MonoBehaviour
         {
             m_time = 0;
             // Each section starts from the car's actual position and rotation rather than the
-            // previous list point, so the lerp and the distance below never jump.
+            // previous list point, so the lerp and the distance below never jump; after a snap to a
+            // control point it starts from that point.
             m_lastStartPoint = thisCar.position;
             m_lastStartRotation = thisCar.rotation;
             if (manualNextNode == m_currentNode && manualMoveNode)
@@ -438,6 +439,7 @@ public class TargetWalker : MonoBehaviour
 
                     tmpRealNode = actualRealNode;
                     physicBody.MovePosition(new Vector2(point.position.x, point.position.y));
+                    m_lastStartPoint = point.position;
                     
                 }
 
@@ -594,7 +596,7 @@ public class TargetWalker : MonoBehaviour
             
             newCashtext.transform.DOScale(Vector3.zero, 1f).SetDelay(1);
 
-            newCashtext.DOFade(0, .25f).SetDelay(1).OnComplete(()=> Destroy(newCashtext));
+            newCashtext.DOFade(0, .25f).SetDelay(1).OnComplete(()=> Destroy(newCashtext.gameObject));
         });
 
 

@@ -181,11 +181,12 @@ public class JobTests : Play
         Assert.Equal(2 * run, Pref("Cash"));
         Do("click LevelCompleteButton", "wait 0.1");
         Assert.Equal(2, Car.MenToPickUpList.Count);
-        // The rating panel of the 10th game: opened, counted, and closed by its own OnEnable in this build.
+        // The rating panel of the 10th game: opened, counted, and Rate opens the store page.
         Assert.Equal(1, Pref("AndroidReviewAppearNum"));
-        Assert.False(Shown("AndroidReviewPanel"));
-        Of<Button>("RateButton").onClick.Invoke();
+        Assert.True(Shown("AndroidReviewPanel"));
+        Do("click RateButton");
         Assert.Equal(1, Pref("AndroidReviewGiven"));
+        Assert.False(Shown("AndroidReviewPanel"));
         Assert.True(Printed("open url: market://details?id=com.custom.pickmeup"));
     }
 

@@ -185,7 +185,7 @@ public class GarageControl : MonoBehaviour {
 	public int GetCurrentSubPanelNumber(bool smallSwipe , int direction)
 	{
 		
-		float JumpValue = (1f) / (SubPanels.Length - 1);
+		float JumpValue = 1f / (SubPanels.Length - 1);
 
 		float CurrentHorizontal = SR.horizontalNormalizedPosition;
 		if (CurrentHorizontal <= 0)
@@ -194,13 +194,13 @@ public class GarageControl : MonoBehaviour {
 			CurrentHorizontal = 1;
 
 		if (smallSwipe) {
-			int num = SelectedSubPanelNumber + direction;
-			if (num >= SubPanels.Length - 1) {
+			int nextPanel = SelectedSubPanelNumber + direction;
+			if (nextPanel >= SubPanels.Length - 1) {
 				return SubPanels.Length - 1;
 			}
-			if (num <= 0)
+			if (nextPanel <= 0)
 				return 0;
-			return num;
+			return nextPanel;
 		}
 		else 
 		{
@@ -227,7 +227,7 @@ public class GarageControl : MonoBehaviour {
 	void GotoDirectCurrentSeletedPanel(int selectedPanelNo)
 	{
 		SelectedSubPanelNumber = selectedPanelNo;
-		float JumpValue = (1f) / (SubPanels.Length - 1);
+		float JumpValue = 1f / (SubPanels.Length - 1);
 		float TargetHorizontal = JumpValue * selectedPanelNo;
 		if (TargetHorizontal >= 1)
 		{
@@ -306,7 +306,7 @@ public class GarageControl : MonoBehaviour {
 
 	void LerpToButton()
 	{
-		float JumpValue = (1f) / (SubPanels.Length - 1);
+		float JumpValue = 1f / (SubPanels.Length - 1);
 		float TargetHorizontal = JumpValue * SelectedSubPanelNumber;
 		if (TargetHorizontal >= 1)
 		{

@@ -27,14 +27,14 @@ public class HomePanelControl : MonoBehaviour
         Sequence sequence = DOTween.Sequence();
         sequence.Append(taptext.DOFade(1f, 1f));
         sequence.Append(taptext.DOFade(0.5f, 1f));
-        sequence.SetLoops(-1, LoopType.Yoyo).SetId<Sequence>("TaptextAnimation");
+        sequence.SetLoops(-1, LoopType.Yoyo).SetId("TaptextAnimation");
 
         float currentTime = 0f;
         for (int i = 0; i < LeftSideButtons.Length; i++)
         {
-            LeftSideButtons[i].rectTransform.DOAnchorPosX(160f, 0.25f, false).SetDelay(currentTime).SetEase(Ease.OutBack).SetId<Tweener>("ButtonAppearAnimation");
+            LeftSideButtons[i].rectTransform.DOAnchorPosX(160f, 0.25f).SetDelay(currentTime).SetEase(Ease.OutBack).SetId("ButtonAppearAnimation");
             currentTime = currentTime + 0.05f;
-            RightSideButtons[i].rectTransform.DOAnchorPosX(-160f, 0.25f, false).SetDelay(currentTime).SetEase(Ease.OutBack).SetId<Tweener>("ButtonAppearAnimation");
+            RightSideButtons[i].rectTransform.DOAnchorPosX(-160f, 0.25f).SetDelay(currentTime).SetEase(Ease.OutBack).SetId("ButtonAppearAnimation");
             currentTime = currentTime + 0.05f;
         }
         CheckForButtonState();
@@ -119,7 +119,7 @@ public class HomePanelControl : MonoBehaviour
 
     public void CheckForButtonState()
     {
-        if ((PlayerPrefs.GetInt("Cash") >= 1000 && !getNumberOfUnlockedCar()) || PlayerPrefs.GetInt("IndicatorForVIP") == 1)
+        if ((PlayerPrefs.GetInt("Cash") >= 1000 && !allNormalCarsUnlocked()) || PlayerPrefs.GetInt("IndicatorForVIP") == 1)
         {
             IndicatorPanel.SetActive(true);
         }
@@ -141,19 +141,19 @@ public class HomePanelControl : MonoBehaviour
         }
     }
 
-    bool getNumberOfUnlockedCar()
+    bool allNormalCarsUnlocked()
     {
-        int num = 0;
+        int unlockedCount = 0;
         for (int i = 0; i < 18; i++)
         {
             if (PlayerPrefs.GetInt("NormalCar" + i.ToString()) == 1 && i != 0 && i != 1)
             {
-                num++;
+                unlockedCount++;
             }
 
         }
 
-        if (num == 16)
+        if (unlockedCount == 16)
         {
             return true;
         }
@@ -166,7 +166,7 @@ public class HomePanelControl : MonoBehaviour
     void Update()
     {
         // Esc to quit game
-        if (UnityEngine.Input.GetKeyUp(KeyCode.Escape))
+        if (Input.GetKeyUp(KeyCode.Escape))
         {
             new AndroidJavaClass("org.roid.sharp.ILBridge").CallStatic("exit", new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity"));

@@ -85,49 +85,49 @@ public class ManController : MonoBehaviour
                     Car.menPicked++;
                     if(Car.menPicked == Car.MenToPickUpList.Count)
                     {
-                        string ss = string.Empty;
+                        string lastLocationText = string.Empty;
                         
-                        GameObject asd ;
+                        GameObject popUp ;
                         
                         if(LDC.FinalorNormal == 1)
-                        {      int countl = GameCanvasControl.Instance.cityInfoIndex;
-                                    if(countl == 0 && PlayerPrefs.GetInt("NewYorkShown") == 1)
+                        {      int cityIndex = GameCanvasControl.Instance.cityInfoIndex;
+                                    if(cityIndex == 0 && PlayerPrefs.GetInt("NewYorkShown") == 1)
                                     {
-                                        countl = 10;
+                                        cityIndex = 10;
                                         
                                     }
-                                 ss = GameCanvasControl.Instance.lastLocation[countl];
+                                 lastLocationText = GameCanvasControl.Instance.lastLocation[cityIndex];
                                
                             
                         }
                         else
                         {
-                            ss = LDC.LastLocationString();
+                            lastLocationText = LDC.LastLocationString();
                         }
                         
-                        if(ss.Length >= 15)
+                        if(lastLocationText.Length >= 15)
                         {   
-                            asd = Instantiate(LastLocationInspireText);
+                            popUp = Instantiate(LastLocationInspireText);
                     
                         }
                         else
                         {
-                            asd = Instantiate(InspireText);
-                            asd.GetComponent<SpriteChanger>().ChangeSprite();
+                            popUp = Instantiate(InspireText);
+                            popUp.GetComponent<SpriteChanger>().ChangeSprite();
                      
                         }
-                        Car.lastLocationPopUp = asd;
+                        Car.lastLocationPopUp = popUp;
                         
-                        asd.transform.position = Car.transform.position;
-                        asd.transform.eulerAngles = Car.transform.eulerAngles;
-                        asd.transform.SetParent(Car.transform);
+                        popUp.transform.position = Car.transform.position;
+                        popUp.transform.eulerAngles = Car.transform.eulerAngles;
+                        popUp.transform.SetParent(Car.transform);
                         
-                       asd.transform.DOMoveY(asd.transform.position.y -1.25f,0.5f);
-                       asd.transform.DOScale(0.95f/Car.transform.localScale.x,0.5f).SetEase(Ease.OutBack);
-                         asd.transform.GetChild(0).GetComponent<TMPro.TextMeshPro>().sortingOrder = 9;
-                        asd.transform.GetChild(0).GetComponent<TMPro.TextMeshPro>().text = ss;
-                        asd.transform.DOScale(0,0.5f).SetDelay(1.5f).SetEase(Ease.InBack);
-                        Debug.Log("弹框对话----------"+ss);
+                       popUp.transform.DOMoveY(popUp.transform.position.y -1.25f,0.5f);
+                       popUp.transform.DOScale(0.95f/Car.transform.localScale.x,0.5f).SetEase(Ease.OutBack);
+                         popUp.transform.GetChild(0).GetComponent<TMPro.TextMeshPro>().sortingOrder = 9;
+                        popUp.transform.GetChild(0).GetComponent<TMPro.TextMeshPro>().text = lastLocationText;
+                        popUp.transform.DOScale(0,0.5f).SetDelay(1.5f).SetEase(Ease.InBack);
+                        Debug.Log("弹框对话----------"+lastLocationText);
                     }
 
                     ProgresBarControl.Instance.ProgressBarActivity(false);
@@ -166,80 +166,80 @@ public class ManController : MonoBehaviour
 
                 Vector3 moneypos = transform.position;
 
-                int getRandom = Random.Range(20, 45);
-                int isVip = 1;
+                int fare = Random.Range(20, 45);
+                int fareMultiplier = 1;
                 if(PlayerPrefs.GetInt("VIP") == 1)
                 {
-                    isVip = 2;
+                    fareMultiplier = 2;
                 }
                 
 
-                GameObject asd = Instantiate(InspireText);
-                if(ManDropPoint.GetComponent<IndexControl>().middle)
+                GameObject popUp = Instantiate(InspireText);
+                if(ManDropPoint.middle)
                 {
-                    asd.transform.position  = transform.position+ new Vector3(0,0f,0);
+                    popUp.transform.position  = transform.position+ new Vector3(0,0f,0);
                 }
                 
-                else if(ManDropPoint.GetComponent<IndexControl>().right)
+                else if(ManDropPoint.right)
                 {
-                    asd.transform.position  = transform.position+ new Vector3(-0.25f,0f,0);
+                    popUp.transform.position  = transform.position+ new Vector3(-0.25f,0f,0);
                 }
                 else
                 {
-                    asd.transform.position  = transform.position+ new Vector3(0.25f,0f,0);
+                    popUp.transform.position  = transform.position+ new Vector3(0.25f,0f,0);
                 }
 
            
             
  
 
-                asd.transform.SetParent(transform);
+                popUp.transform.SetParent(transform);
 
                 if(ManDropPoint.middle)
                 {
-                    asd.transform.DOMoveY(asd.transform.position.y + 2f,0.5f); 
+                    popUp.transform.DOMoveY(popUp.transform.position.y + 2f,0.5f); 
                     moneypos+= new Vector3(0,2.25f,0);
                 }
                 else
                 {
-                     asd.transform.DOMoveY(asd.transform.position.y + 1.25f,0.5f); 
+                     popUp.transform.DOMoveY(popUp.transform.position.y + 1.25f,0.5f); 
                     moneypos+= new Vector3(0,1.25f,0);
                 }
 
                
-                asd.transform.DOScale(0.95f/transform.localScale.x,0.5f).SetEase(Ease.OutBack);
-                asd.transform.GetChild(0).GetComponent<TMPro.TextMeshPro>().sortingOrder = 9;
+                popUp.transform.DOScale(0.95f/transform.localScale.x,0.5f).SetEase(Ease.OutBack);
+                popUp.transform.GetChild(0).GetComponent<TMPro.TextMeshPro>().sortingOrder = 9;
 
-                int ran = PlayerPrefs.GetInt("inspireTextIndex");
-                string firstDialogue=    GCC.InspirationTexts[ran];
+                int inspireTextIndex = PlayerPrefs.GetInt("inspireTextIndex");
+                string firstDialogue=    GCC.InspirationTexts[inspireTextIndex];
                 string refinedSpriteName =    GCC.inspireEmoji[Car.MenDropped-1].ToString();
-                if(ran+1 >= GCC.InspirationTexts.Length)
+                if(inspireTextIndex+1 >= GCC.InspirationTexts.Length)
                 {
                     PlayerPrefs.SetInt("inspireTextIndex",0);
                     DeviceSupport.Instance.ReshuffleInspireText();
                 }
                 else
                 {
-                    PlayerPrefs.SetInt("inspireTextIndex",ran+1);
+                    PlayerPrefs.SetInt("inspireTextIndex",inspireTextIndex+1);
                 }
 
-                string SecondDialoguePart = firstDialogue + " <sprite=" + refinedSpriteName+">";
+                string dialogue = firstDialogue + " <sprite=" + refinedSpriteName+">";
                 
 
 
-                    asd.transform.GetChild(0).GetComponent<TMPro.TextMeshPro>().text = SecondDialoguePart;
-                    asd.transform.DOScale(0,0.5f).SetDelay(1.5f).SetEase(Ease.InBack);
-                    Debug.Log("弹框对话2----------"+SecondDialoguePart);
+                    popUp.transform.GetChild(0).GetComponent<TMPro.TextMeshPro>().text = dialogue;
+                    popUp.transform.DOScale(0,0.5f).SetDelay(1.5f).SetEase(Ease.InBack);
+                    Debug.Log("弹框对话2----------"+dialogue);
                 if(Car.menPicked == Car.MenToPickUpList.Count)
                 {
-                    if(LDC.GetComponent<LastDestinationControl>().FinalorNormal == 1)
+                    if(LDC.FinalorNormal == 1)
                     {
-                        LDC.GetComponent<LastDestinationControl>().ActivateFireWorks();
-                        isVip = 3;
+                        LDC.ActivateFireWorks();
+                        fareMultiplier = 3;
                     }
                 }
 
-                Car.GiveMoney(moneypos,getRandom*isVip);
+                Car.GiveMoney(moneypos,fare*fareMultiplier);
             }
 
             if(collision.gameObject.CompareTag("ManDropPoint"))

@@ -41,8 +41,8 @@ public class SelectedCarPanelControl : MonoBehaviour
             FirstCarShadow.sprite = shadowSprite;
             FirstCar.sprite = carSprite;
 
-           GameObject carTransform = GameObject.FindGameObjectWithTag("Car");
-            carTransform.GetComponent<CarChanger>().ChangeCar();
+           GameObject car = GameObject.FindGameObjectWithTag("Car");
+            car.GetComponent<CarChanger>().ChangeCar();
 
 
             return;
@@ -60,8 +60,8 @@ public class SelectedCarPanelControl : MonoBehaviour
 
             VIPCarDisplay.transform.GetChild(carId).gameObject.SetActive(true);
 
-            GameObject carTransform = GameObject.FindGameObjectWithTag("Car");
-            carTransform.GetComponent<CarChanger>().ChangeCar();
+            GameObject car = GameObject.FindGameObjectWithTag("Car");
+            car.GetComponent<CarChanger>().ChangeCar();
         }
     }
 }

@@ -7,12 +7,12 @@ public class StartLineControl : MonoBehaviour
 	public GameObject FadeObject;
 	void Start()
 	{
-		string B = transform.GetChild(0).GetComponent<TextMesh>().text;
-		if(B == "START")
+		string label = transform.GetChild(0).GetComponent<TextMesh>().text;
+		if(label == "START")
 		{
 			transform.GetChild(0).GetComponent<TextMesh>().text = "开始";
 		}
-		else if(B=="FINISH")
+		else if(label=="FINISH")
 		{
 			transform.GetChild(0).GetComponent<TextMesh>().text = "结束";
 		}

@@ -215,19 +215,19 @@ public class TargetWalker : MonoBehaviour
 
         // Drop-off happens only if this passenger is already in the car. Otherwise the passenger
         // is told to walk.
-        if (dropAction && MenToPickUpList[currentManIndex].GetComponent<ManController>().PickedByCar) {
+        if (dropAction && MenToPickUpList[currentManIndex].PickedByCar) {
 
 
-            MenToPickUpList[currentManIndex].GetComponent<ManController>().walkTowardsDropPoint();
+            MenToPickUpList[currentManIndex].walkTowardsDropPoint();
 
 
 
 
             dropAction = false;
         }
-        else if(!MenToPickUpList[currentManIndex].GetComponent<ManController>().PickedByCar) {
+        else if(!MenToPickUpList[currentManIndex].PickedByCar) {
 
-            MenToPickUpList[currentManIndex].GetComponent<ManController>().walk();
+            MenToPickUpList[currentManIndex].walk();
         }
 
 
@@ -310,8 +310,8 @@ public class TargetWalker : MonoBehaviour
                 // Braking grows with speed. At speed 20 and a rate of 2 the deceleration is 20 +
                 // 40 = 60 per second, or 1.2 per 0.02 s physics step. At speed 5 it is 30 per
                 // second.
-                float x = 20 + decclerateRate * m_speed;
-                m_speed -= x * Time.deltaTime; //Deceleration 
+                float deceleration = 20 + decclerateRate * m_speed;
+                m_speed -= deceleration * Time.deltaTime; //Deceleration 
 
 
 
@@ -451,7 +451,7 @@ public class TargetWalker : MonoBehaviour
             // Past the last point, the player's car moves on to the next road and enemy cars stop.
             // The return skips this step's rotation and move, because m_currentNode is now out of
             // range.
-            if (m_currentNode > (m_list.Count - 1) | m_currentNode < 0)
+            if (m_currentNode > (m_list.Count - 1) || m_currentNode < 0)
             {
                 if (Character) {
                     chooseNextRoad();

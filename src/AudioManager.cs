@@ -95,15 +95,7 @@ public class AudioManager : MonoBehaviour
     {
         transform.DOScale(1, delay).OnComplete(() =>
         {
-            if (volume != 0.5f)
-            {
-                playSFX(AudioName,volume);
-            }
-            else
-            {
-                playSFX(AudioName, 0.5f);
-            }
-            
+            playSFX(AudioName, volume);
         });
     }
     void Awake()

@@ -25,7 +25,7 @@ public class CanvasSplash : MonoBehaviour
 
     void SetSplash()
     {
-        var aspectRatio = (float)Screen.height / (float)Screen.width;
+        var aspectRatio = (float)Screen.height / Screen.width;
 
         if(aspectRatio < 1.5f)
         {

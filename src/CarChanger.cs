@@ -55,7 +55,7 @@ public class CarChanger : MonoBehaviour
                 CarSmoke.SetActive(true);
                 for (int i = 0; i < VIPOObjectToActivate.Length; i++)
                 {
-                    VIPOObjectToActivate[i].gameObject.SetActive(false);
+                    VIPOObjectToActivate[i].SetActive(false);
                 }
             }
             else if (CarTypeString == "VideoCar")
@@ -70,7 +70,7 @@ public class CarChanger : MonoBehaviour
                 CarSmoke.SetActive(true);
                 for (int i = 0; i < VIPOObjectToActivate.Length; i++)
                 {
-                    VIPOObjectToActivate[i].gameObject.SetActive(false);
+                    VIPOObjectToActivate[i].SetActive(false);
                 }
             }
             else if (CarTypeString == "VIPCar")
@@ -86,11 +86,11 @@ public class CarChanger : MonoBehaviour
                 {
                     if (i == CarId)
                     {
-                        VIPOObjectToActivate[i].gameObject.SetActive(true);
+                        VIPOObjectToActivate[i].SetActive(true);
                     }
                     else
                     {
-                        VIPOObjectToActivate[i].gameObject.SetActive(false);
+                        VIPOObjectToActivate[i].SetActive(false);
                     }
                 }
                 if (CarId == 1)

@@ -161,7 +161,7 @@ public class CarSpawner : MonoBehaviour
             EnemyFollowScript.speed = 5;
             EnemyCar.GetComponent<EnemyCarControl>().followPath= true;
         }
-        EnemyCar.gameObject.SetActive(true);
+        EnemyCar.SetActive(true);
         SpawnRate = UnityEngine.Random.Range(spawnRateMin, SpawnRateMax);
         if (tempSpeed < (MinCarSpeed+MaxCarSpeed)/2)
         {

@@ -36,7 +36,7 @@ public class CashAnimation : MonoBehaviour
         {
             step = 1f;
         }
-        if ((float)currentValue < (float)endValue)
+        if (currentValue < endValue)
         {
             currentValue += (int)step;
         }

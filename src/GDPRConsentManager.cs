@@ -46,8 +46,8 @@ public class GDPRConsentManager : Singleton<GDPRConsentManager>
     // To EnablefixConsentAlertWindow
     public void EnablefixConsentAlertWindow()
     {
-        bool toggleAnalytics = PlayerPrefs.GetInt("toggleanalytics", 0) == 0 ? true : false;
-        bool toggleAds = PlayerPrefs.GetInt("toggleads", 0) == 0 ? true : false;
+        bool toggleAnalytics = PlayerPrefs.GetInt("toggleanalytics", 0) == 0;
+        bool toggleAds = PlayerPrefs.GetInt("toggleads", 0) == 0;
 
         if (!toggleAnalytics || !toggleAds)
         {
@@ -97,7 +97,7 @@ public class GDPRConsentManager : Singleton<GDPRConsentManager>
         }
         else
         {
-            hasConsentTaken = PlayerPrefs.GetInt("hasConsentTaken", 0) == 0 ? false : true;
+            hasConsentTaken = PlayerPrefs.GetInt("hasConsentTaken", 0) != 0;
 
             if (!hasConsentTaken)
             {
@@ -105,8 +105,8 @@ public class GDPRConsentManager : Singleton<GDPRConsentManager>
             }
             else
             {
-                bool toggleAnalytics = PlayerPrefs.GetInt("toggleanalytics", 0) == 0 ? true : false;
-                bool toggleAds = PlayerPrefs.GetInt("toggleads", 0) == 0 ? true : false;
+                bool toggleAnalytics = PlayerPrefs.GetInt("toggleanalytics", 0) == 0;
+                bool toggleAds = PlayerPrefs.GetInt("toggleads", 0) == 0;
 
                 if (!toggleAnalytics || !toggleAds)
                 {
@@ -176,8 +176,8 @@ public class GDPRConsentManager : Singleton<GDPRConsentManager>
     // To OnConsentSettingAcceptButtonPressed
     public void OnConsentSettingAcceptButtonPressed()
     {
-        bool toggleAnalytics = PlayerPrefs.GetInt("toggleanalytics", 0) == 0 ? true : false;
-        bool toggleAds = PlayerPrefs.GetInt("toggleads", 0) == 0 ? true : false;
+        bool toggleAnalytics = PlayerPrefs.GetInt("toggleanalytics", 0) == 0;
+        bool toggleAds = PlayerPrefs.GetInt("toggleads", 0) == 0;
 
         if (currentActiveWindow != null)
         {

@@ -87,12 +87,11 @@ public class GameOverPanelControl : MonoBehaviour
         {
             CashTextPanel.SetActive(true);
         });
-        bool levelComplete = Car.LevelComplete;
         DOTween.Kill("NoThanksButtonFade", false);
         DOTween.Kill("NoThanksButtonBig", false);
         LevelCompleteButton.transform.localScale = Vector3.one;
         LevelCompleteButton.transform.GetChild(0).GetComponent<Text>().DOFade(1, 0.25f);
-        if (levelComplete)
+        if (Car.LevelComplete)
         {
             LevelCompleteButton.transform.GetChild(0).GetComponent<Text>().text = "点击继续";
             TipsEarnedPanel.transform.DOScale(0.9f, 0.25f).SetEase(Ease.OutBack);
@@ -204,7 +203,7 @@ public class GameOverPanelControl : MonoBehaviour
         GCC.updateCashAmount(GCC.CashCollectedInThisRun);
         CashEarnedText.GetComponent<CashAnimation>().endValue = GCC.CashCollectedInThisRun;
         AudioManager.Instance.playSFX("RewardedButton", 0.5f);
-        Component MP = Instantiate(MoneyParticle) as Component;
+        ParticleSystem MP = Instantiate(MoneyParticle);
         MP.transform.position = DoubleEarningButton.transform.position;
         MP.GetComponent<Renderer>().sortingOrder = 21;
         TextMeshPro newMoneyText = Instantiate(MoneyText);

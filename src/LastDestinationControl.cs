@@ -182,11 +182,9 @@ public class LastDestinationControl : MonoBehaviour
             "酒店", "公寓", "医院", "学校", "咖啡馆", "工作", "餐厅", "电影院大厅", "家", "工厂", "赌场", "工作", "办公室",
             "公寓", "工作", "办公室", "家", "公寓", "电影院大厅", "家", "家", "家", "家"
         };
-        int i = 0;
-        foreach(string names in NormalMonumentName)
+        foreach(string monumentName in NormalMonumentName)
         {
-            Debug.Log(" NormalMonumentName text -------------" + NormalMonumentName[i]);
-            i++;
+            Debug.Log(" NormalMonumentName text -------------" + monumentName);
         }
     }
 }

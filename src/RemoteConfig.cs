@@ -55,8 +55,7 @@ public class RemoteConfig : MonoBehaviour
     private void FetchComplete(Task fetchTask)
     {
         ConfigInfo info = FirebaseRemoteConfig.Info;
-        var get_info = info.LastFetchStatus;
-        switch (get_info)
+        switch (info.LastFetchStatus)
         {
             case LastFetchStatus.Success:
                 {

@@ -43,15 +43,13 @@ public class RewardedVideoButtonControl : MonoBehaviour, IPointerDownHandler, IP
 
     }
 
-    static TweenCallback ans;
-
     private void OnEnable()
     {
 
         hasRewardedVideo = Singleton<AdController>.Instance.isRewardedAvailable();
 
 
-        transform.DOScale(InitialScale, 0.5f).SetEase(Ease.OutBack).OnComplete(() => {return;});
+        transform.DOScale(InitialScale, 0.5f).SetEase(Ease.OutBack);
        
         disabling = false;
     }

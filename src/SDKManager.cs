@@ -1,4 +1,3 @@
-using System.Security.Cryptography;
 using Fabric.Crashlytics;
 using Facebook.Unity;
 using GameAnalyticsSDK;

@@ -19,7 +19,7 @@ public class StartSceneControl : MonoBehaviour
     }
     void SetSplash()
     {
-        var aspectRatio = (float)Screen.height / (float)Screen.width;
+        var aspectRatio = (float)Screen.height / Screen.width;
         isTabletDevice = aspectRatio < 1.5f;
         splash_iPad.gameObject.SetActive(isTabletDevice);
         splash_iPhoneX.gameObject.SetActive(aspectRatio > 2f);

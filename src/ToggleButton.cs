@@ -11,7 +11,7 @@ public class ToggleButton : MonoBehaviour
 
     private void OnEnable()
     {
-        isToggleOn = PlayerPrefs.GetInt(prefName, 0) == 0 ? true : false;
+        isToggleOn = PlayerPrefs.GetInt(prefName, 0) == 0;
         InitChangeToggleState();
 
         if (btnToggle != null)

@@ -1,4 +1,4 @@
-// Rule tests: the rules and branches the jobs rest on, each driven through the game's own code
+// Rule tests: the rules and branches the features rest on, each driven through the game's own code
 // as the start joins it, or on the game's class directly where the rule is a pure method.
 using System;
 using System.Collections.Generic;
@@ -48,7 +48,7 @@ public class RuleTests : Play
         return run;
     }
 
-    // 1. Fares: 20-44 per drop, x2 with VIP, x3 (not x2x3) for the last passenger at a city monument.
+    // Fares: 20-44 per drop, x2 with VIP, x3 (not x2x3) for the last passenger at a city monument.
     [Theory]
     [InlineData(1, false, 2)]
     [InlineData(0, true, 3)]
@@ -60,7 +60,7 @@ public class RuleTests : Play
         Assert.Equal(multiplier * fare, Level1Fare(vip, monument));
     }
 
-    // 2a. The interstitial at game over: normal rule AdTimer >= 10 or 2+ games this session;
+    // The interstitial at game over: normal rule AdTimer >= 10 or 2+ games this session;
     // remote rule AdTimer >= IntrestitialDelay only; NoAds stops it.
     [Theory]
     [InlineData(false, 10f, 0, 0, true)]    // 10 s of play
@@ -88,7 +88,7 @@ public class RuleTests : Play
         }
     }
 
-    // 2b. Coming back from 60 s or more in the background shows an interstitial, unless NoAds.
+    // Coming back from 60 s or more in the background shows an interstitial, unless NoAds.
     [Theory]
     [InlineData(61, 0, true)]
     [InlineData(59, 0, false)]
@@ -101,7 +101,7 @@ public class RuleTests : Play
         Assert.Equal(shown, Printed(InterstitialShown));
     }
 
-    // 3. The rating prompt on the level complete tap: every 10th game, online, at most 3 times,
+    // The rating prompt on the level complete tap: every 10th game, online, at most 3 times,
     // not after a review; the 10th game at session game 4 defers it, and the deferred prompt
     // opens on the next tap.
     [Theory]
@@ -130,7 +130,7 @@ public class RuleTests : Play
         Assert.Equal(deferredAfter, DeviceSupport.Instance.showRateOnNextSession);
     }
 
-    // 4a. A garage swipe (opened at the first section, or at the VIP one after a new VIP): short
+    // A garage swipe (opened at the first section, or at the VIP one after a new VIP): short
     // ones move one section, clamped at both ends; long ones pick the section the scroll lies in;
     // the garage then snaps there.
     [Theory]
@@ -151,7 +151,7 @@ public class RuleTests : Play
         Assert.Equal(section / 3f, garage.SR.horizontalNormalizedPosition, 2);
     }
 
-    // 4b. Random unlock: in the selected normal section, exactly one locked car is unlocked and
+    // Random unlock: in the selected normal section, exactly one locked car is unlocked and
     // selected for 1000 cash; with less than 1000 nothing happens.
     [Theory]
     [InlineData(1000, true)]
@@ -183,7 +183,7 @@ public class RuleTests : Play
         Assert.Equal(unlocks ? cash - 1000 : cash, PlayerPrefs.GetInt("Cash"));
     }
 
-    // 5a. Consent at start: not applicable -> taken and verified with no window; applicable and
+    // Consent at start: not applicable -> taken and verified with no window; applicable and
     // none given -> the consent window, not verified.
     [Theory]
     [InlineData(false)]
@@ -197,7 +197,7 @@ public class RuleTests : Play
         Assert.Equal(!applies, PlayerPrefs.GetInt("hasConsentTaken") == 1);
     }
 
-    // 5b. Accepting the consent settings with a toggle off raises the alert and is not verified.
+    // Accepting the consent settings with a toggle off raises the alert and is not verified.
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -216,7 +216,7 @@ public class RuleTests : Play
         Assert.Equal(1, PlayerPrefs.GetInt("hasConsentTaken"));
     }
 
-    // 5c. At game over the fix-consent alert shows only when a consent toggle is off.
+    // At game over the fix-consent alert shows only when a consent toggle is off.
     [Theory]
     [InlineData("toggleads", 1, true)]
     [InlineData("toggleanalytics", 1, true)]
@@ -294,7 +294,7 @@ public class RuleTests : Play
         }
     }
 
-    // 6. The VIP subscription receipt check at store start: Google Play receipts without json,
+    // The VIP subscription receipt check at store start: Google Play receipts without json,
     // developerPayload or the trial fields are refused, a receipt without its store too, the other
     // stores accepted; subscribed gives VIP, expired or cancelled takes it away, paid sets SubsPaidOnePeriod.
     [Theory]
@@ -321,7 +321,7 @@ public class RuleTests : Play
         Assert.Equal(paid, PlayerPrefs.GetInt("SubsPaidOnePeriod"));
     }
 
-    // 7. The sampled curve passes through the control points: sample k*segments is point k,
+    // The sampled curve passes through the control points: sample k*segments is point k,
     // (n-1)*segments+1 samples, and a loop closes back onto point 0.
     [Theory]
     [InlineData(false, 16)]
@@ -348,7 +348,7 @@ public class RuleTests : Play
         Assert.Equal(loop ? at[0] : at[3], curve[count - 1]);
     }
 
-    // 8. Spawn rates: min clamps to 1.1, max to 2.1, each on its own; a fixed rate ignores changes.
+    // Spawn rates: min clamps to 1.1, max to 2.1, each on its own; a fixed rate ignores changes.
     [Theory]
     [InlineData(false, 1.0f, 3.0f, 1.1f, 3.0f)]
     [InlineData(false, 1.5f, 2.0f, 1.5f, 2.1f)]
@@ -363,7 +363,7 @@ public class RuleTests : Play
         Assert.Equal(expectedMax, spawner.SpawnRateMax, 4);
     }
 
-    // 9. The cash label: above 10000 in thousands with one decimal and K, else the number.
+    // The cash label: above 10000 in thousands with one decimal and K, else the number.
     [Theory]
     [InlineData(10000, "10000")]
     [InlineData(12345, "12.3K")]
@@ -373,7 +373,7 @@ public class RuleTests : Play
         Assert.Equal(text, EngineHost.Find("CashText").GetComponent<TextMeshProUGUI>().text);
     }
 
-    // 10. The car shadow keeps to the same side for every heading: its offset per rotation region.
+    // The car shadow keeps to the same side for every heading: its offset per rotation region.
     [Theory]
     [InlineData(0f, 0f, -0.25f)]
     [InlineData(45f, -0.125f, -0.125f)]
@@ -392,7 +392,7 @@ public class RuleTests : Play
         Assert.Equal(y, shadow.y, 3);
     }
 
-    // 11. The last passenger's destination text for the normal location count: fixed texts for 0
+    // The last passenger's destination text for the normal location count: fixed texts for 0
     // and 1, a random text of the office, work, school or home family, else "带我去" + the type.
     [Theory]
     [InlineData(0, "带我去邮局")]

@@ -1,5 +1,5 @@
-// Job tests: one for each of the 18 jobs of SCOPE.md, played through the game as the start joins it
-// (fresh in-memory save, seed 1), asserting what the job really leaves: saved values, panels, texts, prints.
+// Feature tests: one for each thing the game does, played through the game as the start joins it
+// (fresh in-memory save, seed 1), asserting what it really leaves: saved values, panels, texts, prints.
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests : Play
+public class FeatureTests : Play
 {
     const string InterstitialShown = "[MAX] ShowInterstitial YOUR_INTERSTITIAL_AD_UNIT_ID: showing";
 
@@ -44,7 +44,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job01_Start_ShowsSplashThenGameWithVersionAndCash()
+    public void Start_ShowsSplashThenGameWithVersionAndCash()
     {
         Boot();
         PlayerPrefs.SetInt("Cash", 1500);
@@ -63,7 +63,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job02_Level_LaysOutRoadsPassengersAndLocations()
+    public void Level_LaysOutRoadsPassengersAndLocations()
     {
         ToGame(("CurrentLevel", 2));
         GameManager game = GameManager.Instance;
@@ -80,7 +80,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job03_Drive_HoldAcceleratesToTwentyAndReleaseBrakesToTwo()
+    public void Drive_HoldAcceleratesToTwentyAndReleaseBrakesToTwo()
     {
         ToGame();
         Do("hold 1.9");
@@ -96,7 +96,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job04_PickUp_StopsCarAndPassengerGetsIn()
+    public void PickUp_StopsCarAndPassengerGetsIn()
     {
         ToGame();
         Do("hold 1.5", "wait 3", "hold 1");
@@ -112,7 +112,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job05_DropOff_PassengerLeavesAndFareIsPaid()
+    public void DropOff_PassengerLeavesAndFareIsPaid()
     {
         ToGame();
         Do(ToPickUp);
@@ -131,7 +131,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job06_Crash_EndsRunWithSoundHapticAndGameOverPanel()
+    public void Crash_EndsRunWithSoundHapticAndGameOverPanel()
     {
         ToGame(("CurrentLevel", 2));
         Do(ToCrash);
@@ -145,7 +145,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job07_SecondChance_ContinueClearsCrossingAndRunGoesOn()
+    public void SecondChance_ContinueClearsCrossingAndRunGoesOn()
     {
         ToGame(("CurrentLevel", 2));
         Do(ToCrash);
@@ -166,7 +166,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job08_Finish_CompletesLevelDoublesCashAndLoadsNext()
+    public void Finish_CompletesLevelDoublesCashAndLoadsNext()
     {
         ToGame(("GamesPlayed", 9));
         Do(ToPickUp);
@@ -191,7 +191,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job09_Garage_SwipesUnlocksAndSelectsCars()
+    public void Garage_SwipesUnlocksAndSelectsCars()
     {
         ToGame(("Cash", 1000));
         Do("click GarageButton", "wait 0.5", "click NormalCar1", "wait 1");
@@ -221,7 +221,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job10_VIP_ActivatesCarsAndGiftPaysOnce()
+    public void VIP_ActivatesCarsAndGiftPaysOnce()
     {
         ToGame();
         Do("click VIPButton");
@@ -240,7 +240,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job11_Settings_TogglesAudioAndVibration()
+    public void Settings_TogglesAudioAndVibration()
     {
         ToGame();
         Do("click SettingsButton", "wait 0.6");
@@ -259,7 +259,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job12_Consent_DeclinedAdsShowsAlertAndStopsAnalytics()
+    public void Consent_DeclinedAdsShowsAlertAndStopsAnalytics()
     {
         Boot(consent: true);
         Do("wait 0.5");
@@ -284,7 +284,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job13_Ads_InterstitialAfterRunAndOnReturnUntilNoAds()
+    public void Ads_InterstitialAfterRunAndOnReturnUntilNoAds()
     {
         ToGame(("CurrentLevel", 2));
         Do(ToCrash);
@@ -304,7 +304,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job14_Purchases_NoAdsFailsUnpaidAndExpiredSubscriptionTakesVIP()
+    public void Purchases_NoAdsFailsUnpaidAndExpiredSubscriptionTakesVIP()
     {
         Boot();
         CodelessIAPStoreListener store = CodelessIAPStoreListener.Instance;
@@ -329,7 +329,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job15_Leaderboard_SignsInReportsLevelAndShowsBoard()
+    public void Leaderboard_SignsInReportsLevelAndShowsBoard()
     {
         ToGame(("CurrentLevel", 5));
         // The home panel hides the leaderboard button in this build: show it again to press it.
@@ -341,7 +341,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job16_RemoteConfig_ValuesReachAdController()
+    public void RemoteConfig_ValuesReachAdController()
     {
         string file = Path.GetTempFileName();
         File.WriteAllText(file, "{\"DifferentRuleApplied\": true, \"IntrestitialDelay\": 5}");
@@ -355,7 +355,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job17_Links_OpenPrivacyTermsAndWebViewTest()
+    public void Links_OpenPrivacyTermsAndWebViewTest()
     {
         ToGame();
         Do("click VIPButton", "click PrivacyPolicyButton", "click TermsButton");
@@ -370,7 +370,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job18_Quit_EscapeExitsThroughAndroidBridge()
+    public void Quit_EscapeExitsThroughAndroidBridge()
     {
         ToGame();
         Do("key Escape");
